@@ -8,6 +8,15 @@ using UnityEngine.SceneManagement;
 public class GameStatus : MonoBehaviour {
 
    public static GameStatus instance;
+
+    /// <summary>
+    /// The two stages in which the run's objects still move: play (6) and run over (7).
+    /// </summary>
+    public static class Stage {
+        public const int PLAYENDLESS = 6;
+        public const int PLAYTIMED = 7;
+    }
+
     public bool showingAds;
     public bool showingInterstitialAd; 
     public bool isRestart;

@@ -81,6 +81,7 @@ public class RopeScript : MonoBehaviour
 		}
 		if (GameStatus.instance.gameStage == 5)
 		{
+			blastedScaledPosition = JanitorControl.instance.GetBlastedScaledPosition();
 			if ( Vector3.Distance (blastedScaledPosition, janitor.transform.position) > 0.0001)
 			{
 		 		// Keep spawning the rope to stretch all the way to the focal point
