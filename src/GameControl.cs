@@ -116,9 +116,7 @@ public class GameControl : MonoBehaviour
 
 	void Update () {
         
-        // This debug label shows the shield flag from JanitorControl, not the frame rate, despite
-        // its name.
-        FPSText.text = JanitorControl.instance.withShield.ToString();
+        FPSText.text = fpsScript.GetFPS().ToString();
 
         // Scoring only runs in stage 6 (play) and pauses while the logo or option panel is open.
         if (GameStatus.instance.gameStage != 6) return;
@@ -149,7 +147,7 @@ public class GameControl : MonoBehaviour
         if (rocketStage == 3) {
             if ((ship.position.x - startShipPosition) < blastDistanceScaled - 0.1f) {
 
-                float distance = Mathf.MoveTowards(ship.position.x, blastDistanceScaled - startShipPosition,  
+                float distance = Mathf.MoveTowards(ship.position.x, startShipPosition + blastDistanceScaled,  
                     blastSpeedScaled * Time.deltaTime);
 
                 ship.position = new Vector2 (distance, ship.position.y);
