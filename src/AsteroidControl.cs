@@ -20,6 +20,7 @@ public class AsteroidControl: MonoBehaviour
         directionVector = tempDirection;
         GetComponent<Rigidbody2D>().position = transform.position;
         gameObject.transform.localScale = gameObject.transform.localScale * GameData.scaleFactor;
+        WriteLine(name + " speed " + speedToScale + " direction " + directionVector);
     }
 
     // Update is called once per frame

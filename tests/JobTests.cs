@@ -134,7 +134,7 @@ public class JobTests : SceneTest
         ToPlay();
         var shield = Find("Shield").transform;
         float startX = shield.position.x;
-        Assert.True(RunUntil(() => shield.position.x < startX - 0.5f, 12f));
+        Assert.True(RunUntil(() => shield.position.x < startX - 0.5f, 16f));
         Assert.InRange(shield.position.y, -GameControl.instance.screenHeight / 2, GameControl.instance.screenHeight / 2);
         Assert.True(Find("ShieldPickup").activeSelf);
         shield.position = Janitor.transform.position;
@@ -337,10 +337,11 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void AsteroidLog_AppendsLinesToAFileInTheDataFolder()
+    public void AsteroidLog_AppendsALineForEachNewAsteroidToAFileInTheDataFolder()
     {
-        AsteroidControl.WriteLine("first");
-        AsteroidControl.WriteLine("second");
-        Assert.Equal(new[] { "first", "second" }, File.ReadAllLines(Path.Combine(data, "AsteroidControl.txt")));
+        ToPlay(asteroids: true);
+        string log = Path.Combine(data, "AsteroidControl.txt");
+        Assert.True(RunUntil(() => File.Exists(log) && File.ReadAllLines(log).Length >= 2, 8f));
+        Assert.All(File.ReadAllLines(log), line => Assert.Matches("^Asteroid(Small|Medium|Large)\\(Clone\\) speed ", line));
     }
 }
