@@ -111,7 +111,11 @@ public class JanitorControl : MonoBehaviour {
 
     void FixedUpdate () {
 
-        if (optionPanel.activeSelf) return;
+        // The body stops too, or it would drift on at its last velocity, past the bounds.
+        if (optionPanel.activeSelf) {
+            rb2d.velocity = Vector2.zero;
+            return;
+        }
 
        	if (GameStatus.instance.gameStage == 1) {
 

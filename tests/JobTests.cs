@@ -199,10 +199,14 @@ public class JobTests : SceneTest
         Assert.True(RunUntil(() => GameControl.instance.rocketStage == 0, 1f));
         Assert.True(RunUntil(() => Stage == 6));
         Run(1.1f);
+        Input.SetMouseButton(0, true);
+        Engine.RunFrame();
         GameControl.instance.ShowOptionPanel();
         GameControl.instance.startTime = DateTime.Now.AddSeconds(-42);
-        Engine.RunFrame();
+        float y = Janitor.transform.position.y;
+        Run(1f);
         Assert.Equal("digit 0", Sprite("ScoreDigit3"));
+        Assert.Equal(y, Janitor.transform.position.y, 2);
         GameControl.instance.HideOptionPanel();
         Engine.RunFrame();
         Assert.Equal("digit 2", Sprite("ScoreDigit3"));
