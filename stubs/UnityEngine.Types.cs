@@ -122,10 +122,7 @@ namespace UnityEngine
         public Vector2 position { get => transform.position; set => transform.position = value; }
     }
 
-    public class Collider2D : Behaviour
-    {
-        public bool isTrigger;
-    }
+    public class Collider2D : Behaviour { }
 
     public class CircleCollider2D : Collider2D
     {
