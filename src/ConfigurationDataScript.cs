@@ -11,8 +11,9 @@ public class ConfigurationDataScript : MonoBehaviour
 {
     public static ConfigurationDataScript instance;
 
+    const string configFileName = "AsteroidConfig.txt";
+
     public bool readFromFile;
-    public string configFileName = "AsteroidConfig.txt";
 
     public int asteroidProfileCount;
     public int numOfValues;
