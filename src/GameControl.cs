@@ -215,6 +215,7 @@ public class GameControl : MonoBehaviour
     }
 
     public void HideOptionPanel() {
+        optionButton.SetActive(true);
         optionPanel.SetActive(false);
     }
 

@@ -196,6 +196,7 @@ public class JobTests : SceneTest
         Run(2f);
         Assert.Equal(-1, GameControl.instance.rocketStage);
         Assert.True(SceneBuilder.Click("close"));
+        Assert.True(Find("OptionButton").activeSelf);
         Assert.True(RunUntil(() => GameControl.instance.rocketStage == 0, 1f));
         Assert.True(RunUntil(() => Stage == 6));
         Run(1.1f);
@@ -276,6 +277,9 @@ public class JobTests : SceneTest
     public void GooglePlay_ConnectsSubmitsAndShowsTheLeaderboardScore()
     {
         Assert.Contains("status bar: Player Connected", output.ToString());
+        Assert.True(SceneBuilder.Click("leaderboard"));
+        Engine.RunFrame();
+        Assert.Contains("status bar: Loading Leader Boards Data...", output.ToString());
         GameControl.instance.playServiceScript.submitScore(42);
         Assert.True(SceneBuilder.Click("leaderboard"));
         Assert.Contains("status bar: leaderboard_best_distance  score  42", output.ToString());
