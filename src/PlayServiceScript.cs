@@ -138,10 +138,12 @@ public class PlayServiceScript : BaseIOSFeaturePreview
             }
             else
             {
-                // Assumes the loaded board has a current-player score; a null score here throws.
-                SA_StatusBar.text = LEADERBOARD_NAME + "  score  " + GooglePlayManager.Instance.GetLeaderBoard(LEADERBOARD_ID).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).LongScore.ToString();
-                AN_PoupsProxy.showMessage(LEADERBOARD_NAME + "  score", GooglePlayManager.Instance.GetLeaderBoard(LEADERBOARD_ID).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).LongScore.ToString());
-                Debug.Log(LEADERBOARD_NAME + "  score" + " = " + GooglePlayManager.Instance.GetLeaderBoard(LEADERBOARD_ID).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).LongScore.ToString());
+                // A board without a current-player score shows EMPTY, as UpdateBoardInfo logs it.
+                GPScore score = GooglePlayManager.Instance.GetLeaderBoard(LEADERBOARD_ID).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
+                string scoreText = score != null ? score.LongScore.ToString() : "EMPTY";
+                SA_StatusBar.text = LEADERBOARD_NAME + "  score  " + scoreText;
+                AN_PoupsProxy.showMessage(LEADERBOARD_NAME + "  score", scoreText);
+                Debug.Log(LEADERBOARD_NAME + "  score" + " = " + scoreText);
             }
         }
         else

@@ -280,6 +280,7 @@ public class JobTests : SceneTest
         Assert.True(SceneBuilder.Click("leaderboard"));
         Engine.RunFrame();
         Assert.Contains("status bar: Loading Leader Boards Data...", output.ToString());
+        Assert.Contains("status bar: leaderboard_best_distance  score  EMPTY", output.ToString());
         GameControl.instance.playServiceScript.submitScore(42);
         Assert.True(SceneBuilder.Click("leaderboard"));
         Assert.Contains("status bar: leaderboard_best_distance  score  42", output.ToString());
