@@ -76,8 +76,9 @@ public class ManageAdsScript : MonoBehaviour {
 
     void Update()
 	{
-        // With an ad open, Back dismisses it; otherwise it hides the banner and quits.
-        if (Input.GetKey(KeyCode.Escape)) {
+        // With an ad open, Back dismisses it; otherwise it hides the banner and quits. Only the frame
+        // the key goes down counts, so a held key doesn't quit after dismissing the ad.
+        if (Input.GetKeyDown(KeyCode.Escape)) {
                 if (HeyzapAds.OnBackPressed()) {
                     // An ad has been dismissed.
                     return;
