@@ -262,6 +262,9 @@ public class JobTests : SceneTest
         Engine.RunFrame();
         Assert.False(GameStatus.instance.showingInterstitialAd);
         Assert.Contains("ad: interstitial closed", output.ToString());
+        output.GetStringBuilder().Clear();
+        Engine.RunFrame();
+        Assert.DoesNotContain("ad: banner hidden", output.ToString());
     }
 
     [Fact]
