@@ -73,6 +73,7 @@ public class GameControl : MonoBehaviour
     private float bottomY;
 
     private int currentScore;
+    private bool rocketWaitStarted;
 
 	/// <summary>
 	/// Keeps the first instance; a duplicate destroys itself and returns before touching shared
@@ -184,9 +185,9 @@ public class GameControl : MonoBehaviour
                 StartCoroutine (WaitToStartBooster());
             }
         }
-        else if (rocketStage == -1) {
-            // Starts another coroutine on every physics step until the first one sets stage 0, so
-            // the wait may finish more than once.
+        else if (rocketStage == -1 && !rocketWaitStarted) {
+            // The wait starts once, so only one coroutine sets stage 0.
+            rocketWaitStarted = true;
             StartCoroutine (WaitToStartRocket());
         }
     }

@@ -59,12 +59,15 @@ public class JobTests : SceneTest
     {
         Assert.True(RunUntil(() => Stage == 2));
         SceneBuilder.Click("play");
-        Assert.True(RunUntil(() => Stage == 5));
         var gc = GameControl.instance;
+        gc.boosterWaitTime1 = gc.boosterWaitTime0 / 2;
+        Assert.True(RunUntil(() => Stage == 5));
         Assert.Equal(-1, gc.rocketStage);
         Assert.True(RunUntil(() => gc.rocketStage == 0 && gc.rocket.activeSelf));
         Assert.True(gc.boosterSparks.activeSelf);
         Assert.True(RunUntil(() => gc.rocketStage == 1 && !gc.rocket.activeSelf));
+        Run(gc.boosterWaitTime0 / 2);
+        Assert.Equal(1, gc.rocketStage);
         Assert.True(RunUntil(() => gc.rocketStage == 2 && gc.rocket.activeSelf));
         Assert.True(gc.booster.activeSelf);
         Assert.False(gc.boosterSparks.activeSelf);
