@@ -74,14 +74,15 @@ public class PlayServiceScript : BaseIOSFeaturePreview
             GooglePlayManager.ActionScoresListLoaded -= OnScoreUpdated;
             GooglePlayManager.ActionAvailableDeviceAccountsLoaded -= ActionAvailableDeviceAccountsLoaded;
             GooglePlayManager.ActionOAuthTokenLoaded -= ActionOAuthTokenLoaded;
+            GooglePlayManager.ActionLeaderboardsLoaded -= OnLeaderBoardsLoaded;
         }
 
     }
     public void loadLeaderBoards()
     {
-        // A null score means the board data isn't cached yet, so it is loaded and the result
-        // handled in OnLeaderBoardsLoaded.
-        if (GooglePlayManager.Instance.GetLeaderBoard(LEADERBOARD_ID).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL) == null)
+        // A missing board or a null score means the board data isn't cached yet, so it is loaded and
+        // the result handled in OnLeaderBoardsLoaded.
+        if (GooglePlayManager.Instance.GetLeaderBoard(LEADERBOARD_ID) == null || GooglePlayManager.Instance.GetLeaderBoard(LEADERBOARD_ID).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL) == null)
         {
             // Subscribed per request and removed in the handler, so each load triggers exactly one
             // callback.
