@@ -48,6 +48,7 @@ public class JanitorControl : MonoBehaviour {
     private float shieldEffectiveTimeLeft = 0;
 
     bool isDead = false;
+    bool pauseTimeStarted = false;
 
     public float yMin;
     float yMax;
@@ -149,9 +150,11 @@ public class JanitorControl : MonoBehaviour {
              }
              else  {
                 rb2d.velocity = Vector2.zero;
-                // Starts a new PauseTime on each step until stage 6 takes over, so PauseTime may
-                // run more than once.
-                StartCoroutine (PauseTime());
+                // PauseTime starts once, so play, the score clock and the ad timer start once.
+                if (!pauseTimeStarted) {
+                    pauseTimeStarted = true;
+                    StartCoroutine (PauseTime());
+                }
              }
         }
 

@@ -49,8 +49,7 @@ public abstract class SceneTest : IDisposable
     }
 
     /// <summary>
-    /// Plays to stage 6 and past the second in which the late PauseTime coroutines still restart the
-    /// score clock; the asteroid spawner is switched off unless asked for.
+    /// Plays to stage 6 and on for a second; the asteroid spawner is switched off unless asked for.
     /// </summary>
     protected static void ToPlay(bool asteroids = false)
     {
