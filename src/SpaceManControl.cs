@@ -93,8 +93,9 @@ public class SpaceManControl : MonoBehaviour
         if (!moveSpaceMan)
         {
             timeLeftToShow -= Time.deltaTime;
-            // When the countdown runs out, draw a new random delay and send out a walker.
-            if (timeLeftToShow <= 0.1f)
+            // When the countdown runs out and no walker is out, draw a new random delay and send out
+            // a walker.
+            if (timeLeftToShow <= 0.1f && !spaceManObject[spacemanIndex].activeSelf)
             {
                 timeLeftToShow = UnityEngine.Random.Range(minSecondsToShow, maxSecondsToShow);
                 MoveSpaceMan();
@@ -201,7 +202,8 @@ public class SpaceManControl : MonoBehaviour
     {
         yield return new WaitForSeconds(pauseBeforeLightOff);
 
-        SwitchOffLights();
+        // A walker sent out meanwhile keeps its windows lit.
+        if (!spaceManObject[spacemanIndex].activeSelf) SwitchOffLights();
     }
 
     public void MoveSpaceMan()
@@ -218,6 +220,7 @@ public class SpaceManControl : MonoBehaviour
         // The right window is only drawn when the left one is not, so there is at most one stop
         // per pass.
         pauseAtLeftWindow = (UnityEngine.Random.value > 0.5f);
+        pauseAtRightWindow = false;
         if (!pauseAtLeftWindow)
         {
             pauseAtRightWindow = (UnityEngine.Random.value > 0.5f);
