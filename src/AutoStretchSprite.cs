@@ -79,9 +79,8 @@ public class AutoStretchSprite: MonoBehaviour
                 ratio = new Vector2(width / height, height / width);
                 // calculate and fix height
                 imgScale.y = worldScreenHeight / height;
-                // Portrait fits the height, then doubles the width-to-height ratio, so the image
-                // is stretched twice as wide as its own aspect.
-                imgScale.x = imgScale.y * ratio.x * 2;
+                // Portrait fits the height, and the width scales by the same factor.
+                imgScale.x = imgScale.y;
             }
         }else
         {

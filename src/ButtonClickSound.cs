@@ -3,6 +3,7 @@ using UnityEngine;
 public class ButtonClickSound : MonoBehaviour {
 
     public AudioClip clipButtonClick;
+    AudioSource audiosrcButtonClick;
 
 	// method for adding audiosource, clip control
 	public AudioSource AddAudio(AudioClip clip, bool loop, bool playAwake, float vol)
@@ -19,7 +20,8 @@ public class ButtonClickSound : MonoBehaviour {
     public void ButtonClick() {
         // Plays only when sound effects are enabled, at 60% volume without looping.
         if(GameData.playEffectAudio) {
-            AudioSource audiosrcButtonClick = AddAudio(clipButtonClick, false, false, 0.6f);
+            // One source is added on the first click and played again on later ones.
+            if (audiosrcButtonClick == null) audiosrcButtonClick = AddAudio(clipButtonClick, false, false, 0.6f);
             audiosrcButtonClick.Play();
         }
     }

@@ -50,7 +50,6 @@ public class SpawnAsteroidScript : MonoBehaviour
         // Starting at -1 lets the first index produce numOfAsteroidPerIndex spawns before
         // advancing. For example, with 5 the count runs 0 through 4, then resets.
         countOfAsteroidPerIndex = -1;
-        timeLeftToSpawnAsteroid = GetTimeLeftToSpawnAsteroid(indexToConfigData);
 
         if (ConfigurationDataScript.instance.readFromFile)
         {
@@ -62,6 +61,7 @@ public class SpawnAsteroidScript : MonoBehaviour
             // whole run.
             asteroidProfileSelected = UnityEngine.Random.Range(0, ConfigurationDataScript.instance.asteroidProfileCount);
         }
+        timeLeftToSpawnAsteroid = GetTimeLeftToSpawnAsteroid(indexToConfigData);
     }
 
     // Update is called once per frame
