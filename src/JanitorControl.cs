@@ -77,7 +77,7 @@ public class JanitorControl : MonoBehaviour {
     void Start () {
 
         anim = GetComponent<Animator>();
-        rb2d = GetComponent<Rigidbody2D>() as Rigidbody2D;
+        rb2d = GetComponent<Rigidbody2D>();
         shieldObject = GameObject.FindGameObjectWithTag("Shield");
         shieldControlScript = shieldObject.GetComponent<ShieldControl>();
         bubbleRenderer = shieldBubble.GetComponent<SpriteRenderer>();

@@ -57,7 +57,7 @@ public class ObjectPoolerScript : MonoBehaviour
             asteroidID = Random.Range(0, typeOfSmallAsteroid);
             asteroid = smallAsteroid[asteroidID];
 
-            GameObject obj = (GameObject)Instantiate(asteroid);
+            GameObject obj = Instantiate(asteroid);
             // Clones start inactive, which is what marks them as free for the Get methods.
             obj.SetActive(false);
             obj.transform.parent = transform; //parent a fixed parent
@@ -71,7 +71,7 @@ public class ObjectPoolerScript : MonoBehaviour
             asteroidID = Random.Range(0, typeOfMediumAsteroid);
             asteroid = mediumAsteroid[asteroidID];
 
-            GameObject obj = (GameObject)Instantiate(asteroid);
+            GameObject obj = Instantiate(asteroid);
             obj.SetActive(false);
             obj.transform.parent = transform; //parent a fixed parent
             mediumAsteroids.Add(obj);
@@ -84,7 +84,7 @@ public class ObjectPoolerScript : MonoBehaviour
             asteroidID = Random.Range(0, typeOfLargeAsteroid);
             asteroid = largeAsteroid[asteroidID];
 
-            GameObject obj = (GameObject)Instantiate(asteroid);
+            GameObject obj = Instantiate(asteroid);
             obj.SetActive(false);
             obj.transform.parent = transform; //parent a fixed parent
             largeAsteroids.Add(obj);
@@ -111,7 +111,7 @@ public class ObjectPoolerScript : MonoBehaviour
             asteroidID = Random.Range(0, typeOfSmallAsteroid);
             asteroid = smallAsteroid[asteroidID];
 
-            GameObject obj = (GameObject)Instantiate(asteroid);
+            GameObject obj = Instantiate(asteroid);
             // The new clone is returned inactive like the pooled ones, so callers treat both cases
             // the same.
             obj.SetActive(false);
@@ -141,7 +141,7 @@ public class ObjectPoolerScript : MonoBehaviour
             asteroidID = Random.Range(0, typeOfMediumAsteroid);
             asteroid = mediumAsteroid[asteroidID];
 
-            GameObject obj = (GameObject)Instantiate(asteroid);
+            GameObject obj = Instantiate(asteroid);
             obj.SetActive(false);
             obj.transform.parent = transform; //parent a fixed parent
             mediumAsteroids.Add(obj);
@@ -169,7 +169,7 @@ public class ObjectPoolerScript : MonoBehaviour
             asteroidID = Random.Range(0, typeOfLargeAsteroid);
             asteroid = largeAsteroid[asteroidID];
 
-            GameObject obj = (GameObject)Instantiate(asteroid);
+            GameObject obj = Instantiate(asteroid);
             obj.SetActive(false);
             obj.transform.parent = transform; //parent a fixed parent
             largeAsteroids.Add(obj);

@@ -139,8 +139,8 @@ public class SpaceManControl : MonoBehaviour
                 {
                     anim_spaceman.SetInteger(spacemanState, 3); // run
 
-                    transform.localPosition = Vector2.MoveTowards((Vector2)transform.localPosition,
-                        (Vector2)spaceManToPosition.localPosition,
+                    transform.localPosition = Vector2.MoveTowards(transform.localPosition,
+                        spaceManToPosition.localPosition,
                         moveSpeed * Time.deltaTime);
                 }
             } else
