@@ -102,59 +102,57 @@ public class SpawnAsteroidScript : MonoBehaviour
     float GetTimeLeftToSpawnAsteroid(int index)
     {
         // This uses the field indexToConfigData, not the index argument.
-        float temp = UnityEngine.Random.Range(ConfigurationDataScript.instance.variationMinValueArray[asteroidProfileSelected, indexToConfigData],
+        return UnityEngine.Random.Range(ConfigurationDataScript.instance.variationMinValueArray[asteroidProfileSelected, indexToConfigData],
             ConfigurationDataScript.instance.variationMaxValueArray[asteroidProfileSelected, indexToConfigData]);
-
-        return temp;
     }
 
     int GetAstroidSizeToSpawn(int index)
     {
-        int temp;
+        int size;
 
-        float tempFloat = UnityEngine.Random.Range(0f, 1f);
+        float randomValue = UnityEngine.Random.Range(0f, 1f);
 
         // The ratios add up cumulatively. For example, with small 0.5 and medium 0.3, a roll up to
         // 0.5 gives small, up to 0.8 gives medium, and anything above gives large.
-        if (tempFloat <= ConfigurationDataScript.instance.smallAsteroidRatioArray[asteroidProfileSelected, index])
+        if (randomValue <= ConfigurationDataScript.instance.smallAsteroidRatioArray[asteroidProfileSelected, index])
         {
-            temp = 1;
+            size = 1;
         }
-        else if (tempFloat <= ConfigurationDataScript.instance.smallAsteroidRatioArray[asteroidProfileSelected, index] + ConfigurationDataScript.instance.mediumAsteroidRatioArray[asteroidProfileSelected, index])
+        else if (randomValue <= ConfigurationDataScript.instance.smallAsteroidRatioArray[asteroidProfileSelected, index] + ConfigurationDataScript.instance.mediumAsteroidRatioArray[asteroidProfileSelected, index])
         {
-            temp = 2;
+            size = 2;
         }
         else
         {
-            temp = 3;
+            size = 3;
         }
 
-        return temp;
+        return size;
     }
 
     void SpawnAsteroid(int size)
     {
 
-        GameObject gameObject;
+        GameObject asteroid;
 
         switch (size)
         {
             case 1:
-                gameObject = ObjectPoolerScript.current.GetSmallAsteroid();
+                asteroid = ObjectPoolerScript.current.GetSmallAsteroid();
                 break;
             case 2:
-                gameObject = ObjectPoolerScript.current.GetMediumAsteroid();
+                asteroid = ObjectPoolerScript.current.GetMediumAsteroid();
                 break;
             case 3:
-                gameObject = ObjectPoolerScript.current.GetLargeAsteroid();
+                asteroid = ObjectPoolerScript.current.GetLargeAsteroid();
                 break;
             default:
-                gameObject = null;
+                asteroid = null;
                 break;
         }
 
         // An empty pool skips this spawn, and the timer still restarts.
-        if (gameObject == null)
+        if (asteroid == null)
         {
             return;
         }
@@ -168,9 +166,9 @@ public class SpawnAsteroidScript : MonoBehaviour
                                          UnityEngine.Random.Range(-screenHeight / 2 - extraHeight / 2, screenHeight / 2 + extraHeight / 2));
         toPosition = new Vector2(-screenWidth / 2 - extraWidth / 2,
                                         UnityEngine.Random.Range(-screenHeight / 2 - extraHeight / 2, screenHeight / 2 + extraHeight / 2));
-        gameObject.transform.localPosition = new Vector3(fromPosition.x, fromPosition.y, gameObject.transform.localPosition.z);
+        asteroid.transform.localPosition = new Vector3(fromPosition.x, fromPosition.y, asteroid.transform.localPosition.z);
 
-        gameObject.GetComponent<SpriteRenderer>().sortingOrder = sortingOrder;
+        asteroid.GetComponent<SpriteRenderer>().sortingOrder = sortingOrder;
         sortingOrder++;
         // Each new asteroid draws above the previous one, and the order wraps back to 0 after
         // 1000.
@@ -182,11 +180,11 @@ public class SpawnAsteroidScript : MonoBehaviour
         pathFromTo = toPosition - fromPosition;
         directionVector = pathFromTo.normalized;
 
-        gameObject.GetComponent<AsteroidControl>().tempDirection = directionVector;
-        gameObject.GetComponent<AsteroidControl>().speed = UnityEngine.Random.Range(ConfigurationDataScript.instance.speedMinValueArray[asteroidProfileSelected, indexToConfigData],
+        asteroid.GetComponent<AsteroidControl>().tempDirection = directionVector;
+        asteroid.GetComponent<AsteroidControl>().speed = UnityEngine.Random.Range(ConfigurationDataScript.instance.speedMinValueArray[asteroidProfileSelected, indexToConfigData],
             ConfigurationDataScript.instance.speedMaxValueArray[asteroidProfileSelected, indexToConfigData]);
 
-        gameObject.SetActive(true);
+        asteroid.SetActive(true);
 
 
     }
