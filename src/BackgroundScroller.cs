@@ -10,12 +10,12 @@ public class BackgroundScroller: MonoBehaviour
     private Renderer rdr;
     private Vector2 savedOffset;
 
-    private float speedWhenGameOver;
+    private float timeWhenGameOver;
 
     private void Start() {
         rdr = GetComponent<SpriteRenderer>();
         savedOffset = rdr.sharedMaterial.GetTextureOffset("_MainTex");
-        speedWhenGameOver = 0.0f;
+        timeWhenGameOver = 0.0f;
     }
 
     // Update is called once per frame
@@ -27,14 +27,14 @@ public class BackgroundScroller: MonoBehaviour
         }
         float x;
         if(GameControl.instance.endGame) {
-            if(speedWhenGameOver == 0.0f) {
+            if(timeWhenGameOver == 0.0f) {
                 // Records the time the round ended, once, so the slowed scroll restarts from
                 // offset zero.
-                speedWhenGameOver = Time.time;
+                timeWhenGameOver = Time.time;
             }
             // Mathf.Repeat wraps the offset into 0 to 1 so the texture tiles; multiplying by
             // deltaTime makes speed depend on the fixed step.
-            x = Mathf.Repeat((Time.time - speedWhenGameOver) * slowdownSpeed * Time.deltaTime, 1);
+            x = Mathf.Repeat((Time.time - timeWhenGameOver) * slowdownSpeed * Time.deltaTime, 1);
         }
         else {
             x = Mathf.Repeat(Time.time * scrollSpeed * Time.deltaTime, 1);

@@ -39,7 +39,7 @@ public class RopeScript : MonoBehaviour
 	}
 	void Start()
 	{
-		ropeStage = 0; // ropeSegment : 0 - to be created | 1 - waiting an event to start | 2 - revealed | 3 - blasted
+		ropeStage = 0; // ropeStage : 0 - to be created | 1 - waiting an event to start | 2 - revealed | 3 - blasted
         // Spacing is in world units scaled like the rest of the game, so 2 with a scale of 0.5
         // gives 1.
         nodeSpacingScaled = nodeSpacing * GameData.scaleFactor;
