@@ -137,16 +137,16 @@ public class GameData : MonoBehaviour {
     }
 
     /// <summary>
-    /// True only when the stored int equals defaultValue; a missing key reads as 0, so callers
+    /// True only when the stored int equals trueValue; a missing key reads as 0, so callers
     /// check HasKey first.
     /// </summary>
-    public static bool PlayerPrefsGetBool (string key, int defaultValue)
+    public static bool PlayerPrefsGetBool (string key, int trueValue)
 	{
-		return PlayerPrefs.GetInt (key) == defaultValue ? true : false;
+		return PlayerPrefs.GetInt (key) == trueValue;
 	}
 	
 	public static void PlayerPrefsSetBool (string key, bool value)
 	{
-		PlayerPrefs.SetInt (key, value == true ? 1 : 0);
+		PlayerPrefs.SetInt (key, value ? 1 : 0);
 	}
 }
