@@ -67,6 +67,8 @@ public class RulesTests : SceneTest
     {
         ToPlay();
         var shield = Find("Shield").transform;
+        // Taken while it crosses, so its wait for the next pass can't run out while it is held.
+        Assert.True(RunUntil(() => shield.position.x < 10.4f, 16f));
         shield.position = Janitor.transform.position;
         Engine.RunFrame();
         Run(2f);
